@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class ParentLinker : MonoBehaviour {
+    public GameObject m_Parent;
+}
