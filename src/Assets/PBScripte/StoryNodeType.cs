@@ -1,0 +1,6 @@
+public enum StoryNodeType
+{
+	None,
+	EBook,
+	Flyer
+}

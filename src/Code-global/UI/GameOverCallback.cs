@@ -1,0 +1,3 @@
+public delegate void GameOverCallback();
+
+public delegate void HighscoreCallback(string name);

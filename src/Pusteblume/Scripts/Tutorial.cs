@@ -1,0 +1,9 @@
+public enum Tutorial
+{
+	TouchToFly,
+	LeftSwipe,
+	RightSwipe,
+	Lifes,
+	AvoidObstacles,
+	Boost
+}

@@ -1,0 +1,6 @@
+public enum BlowballType
+{
+	Normal,
+	Start,
+	End
+}

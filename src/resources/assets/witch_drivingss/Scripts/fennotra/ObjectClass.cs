@@ -1,0 +1,12 @@
+public enum ObjectClass
+{
+	positive,
+	negative
+}
+
+public enum LayerType
+{
+	Moving,
+	Forground,
+	Midground
+}
