@@ -1,0 +1,7 @@
+namespace Pusteblume.Example
+{
+	public static partial class Scenes
+	{
+		static void RegisterMenu() { }
+	}
+}
