@@ -365,6 +365,7 @@ public class Root : MonoBehaviour
                 }
 
 				PusteblumePrefs.Instance.SetLastScene(chapter);
+				PusteblumePrefs.Instance.SetChapterUnlocked((chapter + 1) / 2);
 
 				if (onlyEbook && !firstChapter) {
 					BlowballCurtainController.Instance.TriggerCurtain();
