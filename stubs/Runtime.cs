@@ -77,7 +77,8 @@ namespace UnityEngine
 
 	public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, IPhonePlayer, Android }
 
-	public enum SystemLanguage { English, French, German, Unknown }
+	// Numbered as in Unity, where the first language is Afrikaans.
+	public enum SystemLanguage { Afrikaans = 0, English = 10, French = 14, German = 15, Unknown = 42 }
 
 	public static class Application
 	{
