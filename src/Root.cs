@@ -632,7 +632,7 @@ public class Root : MonoBehaviour
 			Instance.FlyerFinished();
 			Flyer.Instance.StopGame();
 			
-			yield return null;
+			yield return new WaitWhile(() => flyerCoroutine != null || !FindObjectOfType<MenuUI>());
 
 			FindObjectOfType<MenuUI>().viewBlocker.gameObject.SetActive(true);
 
