@@ -354,7 +354,6 @@ public class GamePlayMain : MonoBehaviour
             if (objToSpawn.ObjectClass != ObjectClass.negative || m_storyNode.difficalty > difliceDice)
             {
 	            if (objToSpawn.ObjectClass == ObjectClass.negative
-	                && PusteblumePrefs.Instance
 	                && PusteblumePrefs.Instance.ShowTutorial(Tutorial.AvoidObstacles))
 	            {
 		            PusteblumePrefs.Instance.SetTutorialShown(Tutorial.AvoidObstacles);
@@ -364,8 +363,7 @@ public class GamePlayMain : MonoBehaviour
 	            ObstacleObject obstacle =
                     Instantiate(objToSpawn.gameObject).GetComponent<ObstacleObject>();
 
-	            if (PusteblumePrefs.Instance
-	                && PusteblumePrefs.Instance.ShowTutorial(Tutorial.Boost)
+	            if (PusteblumePrefs.Instance.ShowTutorial(Tutorial.Boost)
 	                && objToSpawn.GetComponentInChildren<BoostTrigger>(true)) {
 		            PusteblumePrefs.Instance.SetTutorialShown(Tutorial.Boost);
 		            ShowTutorial(Tutorial.Boost);
@@ -399,8 +397,7 @@ public class GamePlayMain : MonoBehaviour
             float difliceDice = Random.Range(0f, 1f);
             if (m_storyNode.difficalty > difliceDice)
             {
-	            if (PusteblumePrefs.Instance
-	                && PusteblumePrefs.Instance.ShowTutorial(Tutorial.AvoidObstacles))
+	            if (PusteblumePrefs.Instance.ShowTutorial(Tutorial.AvoidObstacles))
 	            {
 		            PusteblumePrefs.Instance.SetTutorialShown(Tutorial.AvoidObstacles);
 		            ShowTutorial(Tutorial.AvoidObstacles);	
