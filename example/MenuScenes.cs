@@ -197,7 +197,7 @@ namespace Pusteblume.Example
 		static void Chapter(int n)
 		{
 			GameObject root = Obj("Chapter" + n, null, typeof(EBookStory), typeof(PBSceneManager), typeof(PauseAudio));
-			Camera camera = Obj("Camera", root).Inactive().Add<Camera>();
+			Camera camera = Obj("Camera", root).Inactive().Add<Camera>("m_orthographicSize", 7f);
 			MediaPlayerCtrl movie = Obj("Movie", root).Inactive().Add<MediaPlayerCtrl>();
 			AudioSource music = Audio(Obj("Music", root).Inactive(), "Chapter" + n + "Music", 8);
 			GameObject words = Obj("Words", root).Inactive();
