@@ -198,7 +198,7 @@ namespace Pusteblume.Example
 		{
 			GameObject root = Obj("Chapter" + n, null, typeof(EBookStory), typeof(PBSceneManager), typeof(PauseAudio));
 			Camera camera = Obj("Camera", root).Inactive().Add<Camera>("m_orthographicSize", 7f);
-			MediaPlayerCtrl movie = Obj("Movie", root).Inactive().Add<MediaPlayerCtrl>();
+			MediaPlayerCtrl movie = Obj("Movie", root).Inactive().Add<MediaPlayerCtrl>("m_duration", 6000);
 			AudioSource music = Audio(Obj("Music", root).Inactive(), "Chapter" + n + "Music", 8);
 			GameObject words = Obj("Words", root).Inactive();
 			TextBlende blende = Host.Prefab(() =>

@@ -1,9 +1,10 @@
 // Stand-in for the MediaPlayerCtrl video plug-in: no picture; while it plays, its position (in milliseconds)
-// advances with the game's time.
+// advances with the game's time, up to the movie's end.
 using UnityEngine;
 
 public class MediaPlayerCtrl : MonoBehaviour
 {
+	[SerializeField] int m_duration;
 	bool m_playing;
 	float m_position;
 
@@ -17,6 +18,11 @@ public class MediaPlayerCtrl : MonoBehaviour
 		if (m_playing)
 		{
 			m_position += Time.deltaTime * 1000f;
+			if (m_position >= m_duration)
+			{
+				m_position = m_duration;
+				m_playing = false;
+			}
 		}
 	}
 }

@@ -9,6 +9,7 @@ public class PBSceneManager : MonoBehaviour
 	private AudioSource m_music;
 
 	private bool m_playing = false;
+	private int m_savedPosition = -1;
 
 	public void StartMovie()
 	{
@@ -30,11 +31,14 @@ public class PBSceneManager : MonoBehaviour
 		}
 	}
 
+	// keeps the position while the movie moves on: not after its end, when Root may have reset it for the next chapter
 	private void Update()
 	{
-		if (m_playing)
+		int position = m_movie.GetSeekPosition();
+		if (m_playing && position != m_savedPosition)
 		{
-			PlayerPrefs.SetInt("VideoSeek", m_movie.GetSeekPosition());
+			m_savedPosition = position;
+			PlayerPrefs.SetInt("VideoSeek", position);
 		}
 	}
 
