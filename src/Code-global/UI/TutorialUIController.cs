@@ -8,6 +8,7 @@ public class TutorialUIController : MonoBehaviour
     private List<GameObject> m_panels;
 
     private GameObject m_current;
+    private Queue<GameObject> m_waiting = new Queue<GameObject>();
 
     private static TutorialUIController _instance;
     public static TutorialUIController Instance
@@ -26,13 +27,15 @@ public class TutorialUIController : MonoBehaviour
 
     public void Show(Tutorial tutorial)
     {
-        if (m_current != null)
+        Debugging.Info("Show tutorial: " + tutorial);
+        if (isShowing())
         {
-            m_current.SetActive(false);
+            // one at a time: the next opens when the open one is continued
+            m_waiting.Enqueue(m_panels[(int)tutorial]);
+            return;
         }
         m_current = m_panels[(int)tutorial];
         m_current.SetActive(true);
-        Debugging.Info("Show tutorial: " + tutorial);
     }
 
     public bool isShowing()
@@ -46,9 +49,12 @@ public class TutorialUIController : MonoBehaviour
         {
             return;
         }
-        if (m_current != null)
+        m_current.SetActive(false);
+        if (m_waiting.Count > 0)
         {
-            m_current.SetActive(false);
+            m_current = m_waiting.Dequeue();
+            m_current.SetActive(true);
+            return;
         }
         GamePlayMain.Instance.StartFromPause();
     }
