@@ -63,6 +63,12 @@ namespace Pusteblume.Tests
 			CompleteStory();
 			Click("EndlessFlyer");
 			Assert.True(Until(() => Flying, 10));
+			FirstTouch();
+		}
+
+		/// <summary>The flight waits for the player's first touch.</summary>
+		protected static void FirstTouch()
+		{
 			Player.Hold(true);
 			Assert.True(Until(() => GamePlayMain.Instance.FirstTouch, 3));
 			Player.Hold(false);
