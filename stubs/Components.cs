@@ -77,7 +77,6 @@ namespace UnityEngine
 			}
 		}
 		public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
-		public Vector3 GetPosition(int index) => m_positions[index];
 	}
 
 	public class TextMesh : Component

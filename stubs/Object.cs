@@ -326,8 +326,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount => m_children.Count;
-		public Transform GetChild(int index) => m_children[index];
 		public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
 	}
 

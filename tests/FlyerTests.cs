@@ -16,18 +16,6 @@ namespace Pusteblume.Tests
 		static int Points => Counter.Instance.GetPoints();
 		static bool GameOver => GameOverUI.Instance != null && GameOverUI.Instance.IsActive();
 
-		/// <summary>From the menu into chapter 1, skipped, to its flyer level, and the first touch.</summary>
-		static void StartStoryFlyer()
-		{
-			StartMenu();
-			Click("Start");
-			Assert.True(Until(() => Player.Show().Contains("Black: Es"), 10));
-			Click("Skip");
-			Assert.True(Until(() => Flying, 5));
-			Host.Run(1.1f);
-			FirstTouch();
-		}
-
 		/// <summary>The next obstacle that comes, moved to this place (as if the player flew into it).</summary>
 		static void HitAnObstacle(Vector3 at)
 		{

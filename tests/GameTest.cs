@@ -66,6 +66,18 @@ namespace Pusteblume.Tests
 			FirstTouch();
 		}
 
+		/// <summary>From the menu into chapter 1, skipped, to its flyer level, and the first touch.</summary>
+		protected static void StartStoryFlyer()
+		{
+			StartMenu();
+			Click("Start");
+			Assert.True(Until(() => Player.Show().Contains("Black: Es"), 10));
+			Click("Skip");
+			Assert.True(Until(() => Flying, 5));
+			Host.Run(1.1f);
+			FirstTouch();
+		}
+
 		/// <summary>The flight waits for the player's first touch.</summary>
 		protected static void FirstTouch()
 		{

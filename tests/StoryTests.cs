@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Pusteblume.Example;
 using StandIn;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Pusteblume.Tests
@@ -162,6 +163,21 @@ namespace Pusteblume.Tests
 			Assert.True(Until(() => Words("Sie"), 10));
 			Assert.InRange(Seek, 0, 1500);
 			NoExceptions();
+		}
+
+		[Fact]
+		public void MovieStartRestartsTheWordsOfAChapterThatWasWaiting()
+		{
+			StartMenu();
+			SceneManager.LoadScene("Chapter2", LoadSceneMode.Additive);
+			Host.Frame();
+			PBSceneManager chapter = Find<PBSceneManager>();
+			chapter.GetComponentInChildren<ShowTextByWord>(true).gameObject.SetActive(true);
+			Host.Run(0.4f);
+			chapter.StartMovie();
+			Host.Run(0.3f);
+			Assert.False(Words("Sie"));
+			Assert.True(Until(() => Words("Sie"), 0.5f));
 		}
 	}
 }
