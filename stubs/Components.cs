@@ -22,7 +22,6 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		internal Vector2 m_size;
-		public Bounds bounds => new Bounds(Vector3.zero, m_size);
 	}
 
 	public class Material : Object
@@ -37,7 +36,7 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public Material material { get { return m_material ?? (m_material = new Material()); } set { m_material = value; } }
-		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+		public virtual Bounds bounds => new Bounds(Vector3.zero);
 	}
 
 	public class SpriteRenderer : Renderer
@@ -56,7 +55,7 @@ namespace UnityEngine
 			{
 				Vector3 size = m_sprite == null ? Vector3.zero : (Vector3)m_sprite.m_size;
 				Vector3 scale = transform.lossyScale;
-				return new Bounds(transform.position, new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), 0));
+				return new Bounds(new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), 0));
 			}
 		}
 	}
@@ -148,7 +147,6 @@ namespace UnityEngine
 		internal bool m_playing;
 		public float time;
 		public float speed = 1f;
-		public string name => m_clip.name;
 		public float length => m_clip.length;
 	}
 

@@ -32,10 +32,6 @@ namespace UnityEngine
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator *(float d, Vector3 a) => a * d;
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
-		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-		public override bool Equals(object o) => o is Vector3 v && this == v;
-		public override int GetHashCode() => HashCode.Combine(x, y, z);
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
@@ -77,18 +73,6 @@ namespace UnityEngine
 		public static Quaternion Euler(float x, float y, float z) =>
 			AngleAxis(y, new Vector3(0, 1, 0)) * AngleAxis(x, new Vector3(1, 0, 0)) * AngleAxis(z, new Vector3(0, 0, 1));
 		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
-
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float sx = 2f * (w * x - y * z);
-				float ex = Math.Abs(sx) >= 1f ? Math.Sign(sx) * 90f : (float)Math.Asin(sx) * Mathf.Rad2Deg;
-				float ey = (float)Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y)) * Mathf.Rad2Deg;
-				float ez = (float)Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z)) * Mathf.Rad2Deg;
-				return new Vector3((ex + 360f) % 360f, (ey + 360f) % 360f, (ez + 360f) % 360f);
-			}
-		}
 
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
 		{
@@ -139,8 +123,8 @@ namespace UnityEngine
 
 	public struct Bounds
 	{
-		public Vector3 center, size;
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+		public Vector3 size;
+		public Bounds(Vector3 size) { this.size = size; }
 	}
 
 	public static class Mathf
@@ -152,7 +136,6 @@ namespace UnityEngine
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);

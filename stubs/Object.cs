@@ -247,7 +247,7 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
 		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
 		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { set { m_localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
 		public Vector3 forward => rotation * Vector3.forward;
 		public Transform root => m_parent == null ? this : m_parent.root;

@@ -26,7 +26,7 @@ namespace UnityEngine
 		public TouchPhase phase;
 	}
 
-	public enum KeyCode { None, LeftArrow, RightArrow, UpArrow, DownArrow, Space, Escape }
+	public enum KeyCode { None, LeftArrow, RightArrow }
 
 	public static class Input
 	{

@@ -24,7 +24,6 @@ namespace UnityEngine.Events
 	{
 		[SerializeField] List<UnityAction<T0>> m_calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { m_calls.Add(call); }
-		public void RemoveAllListeners() { m_calls.Clear(); }
 		public void Invoke(T0 arg) { foreach (UnityAction<T0> call in m_calls.ToArray()) call(arg); }
 	}
 }
