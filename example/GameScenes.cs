@@ -98,7 +98,7 @@ namespace Pusteblume.Example
 		{
 			// WitchCollider: a "Hill" with a BoostTrigger child lifts the witch instead of hitting her
 			GameObject hill = Obstacle<Hill>("Hill", LayerType.Forground, 6, 3, 1.5f, "Hill");
-			Set(hill.GetComponent<Hill>(), "hillEffect", 0.05f);
+			Set(hill.GetComponent<Hill>(), "hillEffect", 0.3f);
 			BoostPad(Obj("HillBoost", hill).At(0, 1.5f), 0.05f, 0f);
 			return hill;
 		}

@@ -64,6 +64,32 @@ namespace Pusteblume.Tests
 		}
 
 		[Fact]
+		public void HillsLiftTheWitchAndBoostsPushHer()
+		{
+			StartMenu();
+			Prefs.PlayedOnce = true;
+			Prefs.SetLastScene(4);
+			MainUIController.Instance.SetStateUI();
+			Click("Start");
+			Click("Continue");
+			Assert.True(Until(() => Flying, 10));
+			Host.Run(1.1f);
+			FirstTouch();
+			Hill hill = null;
+			Assert.True(Playing(() => (hill = Find<Hill>()) != null, 60));
+			float y = Witch.position.y;
+			Assert.True(Playing(() => { hill.transform.position = Witch.position; return Witch.position.y > y + 0.5f; }, 2));
+			hill.transform.position = new Vector3(30, 0, 0);
+			BoostTrigger boost = null;
+			Assert.True(Playing(() => (boost = Find<BoostTrigger>()) != null && boost.GetComponentInParent<Hill>() == null, 60));
+			float speed = WitchController.Instance.CurrentSpeed;
+			boost.transform.position = Witch.position;
+			Host.Run(0.2f);
+			Assert.True(WitchController.Instance.CurrentSpeed > speed + 5);
+			NoExceptions();
+		}
+
+		[Fact]
 		public void AWholeLineCollectedIsAPerfectStreak()
 		{
 			StartMenu();
