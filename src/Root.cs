@@ -483,6 +483,10 @@ public class Root : MonoBehaviour
 				{
 					StartCoroutine(LoadNextScene(m_storyNodes[chapter].EBookSceneName));
 				}
+				else
+				{
+					FindObjectOfType<StoryUIController>().Skipping = false;
+				}
 
 				while (m_flyerRunning && !m_skip)
 				{

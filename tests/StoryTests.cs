@@ -61,7 +61,7 @@ namespace Pusteblume.Tests
 			Assert.True(Prefs.IsChapterUnlocked(1));
 			Assert.True(Until(() =>
 			{
-				if (Flying) GamePlayMain.Instance.SkipLevel(); else Player.Click("Skip");
+				Player.Click("Skip");
 				return Prefs.GetStoryCompleted();
 			}, 200));
 			Assert.True(Until(() => Find<MainUIController>() != null, 5));
