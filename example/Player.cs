@@ -74,7 +74,8 @@ namespace Pusteblume.Example
 
 		public static void Focus(bool focus) => Host.SendToAll("OnApplicationFocus", focus);
 
-		/// <summary>Each active text (NAME: TEXT) and button ([NAME], [NAME off] when not interactable), in scene order.</summary>
+		/// <summary>Each active text (NAME: TEXT), button ([NAME], [NAME off] when not interactable) and image not on a button
+		/// ((NAME), (NAME 40%) when filled below 1), in scene order.</summary>
 		public static List<string> Show()
 		{
 			var lines = new List<string>();
@@ -101,6 +102,10 @@ namespace Pusteblume.Example
 				else if (c is Button button)
 				{
 					lines.Add("[" + c.name + (button.interactable ? "]" : " off]"));
+				}
+				else if (c is Image image && image.enabled && c.GetComponent<Button>() == null)
+				{
+					lines.Add("(" + c.name + (image.fillAmount < 1 ? " " + Math.Round(image.fillAmount * 100) + "%)" : ")"));
 				}
 			}
 			return lines;
