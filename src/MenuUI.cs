@@ -529,7 +529,7 @@ public class MenuUI : MonoBehaviour {
     public void ChapterSelect(bool onlyEBook) { // button
         CloseChapterWindow();
 
-        ShowChapterSelection(false);
+        ShowChapterSelection(onlyEBook);
     }
 
     public void RestartChapter(bool onlyEBook) { // button

@@ -240,10 +240,10 @@ public class Root : MonoBehaviour
 				m_StartNode = m_storyNodes.Count - 1;
 			} else {
 				int i = m_storyNodes.Count - 1;
-				while(m_storyNodes[i].StoryNodeType !=StoryNodeType.EBook){
+				while(i > 0 && m_storyNodes[i].StoryNodeType !=StoryNodeType.EBook){
 					i--;
 				}
-				m_StartNode = i;
+				m_StartNode = i + 1;
 			}
 		}
 

@@ -52,6 +52,7 @@ public class SceneFadeInOut : MonoBehaviour {
 
     public virtual void EndScene (float speed) {
         GetComponent<SpriteRenderer> ().enabled = true;
+        sceneStarting = false;
         // Start fading towards black.
         StartCoroutine(FadeToBlack(speed));
     }

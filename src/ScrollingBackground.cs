@@ -84,15 +84,7 @@ public class ScrollingBackground : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		if (m_backgrounds.Count > 0)
-		{
-			foreach (GameObject obj in m_backgrounds)
-			{
-				Destroy(obj);
-			}
-			m_backgrounds.Clear();
-		}
-		else
+		if (m_backgrounds.Count == 0)
 		{
 			return;
 		}

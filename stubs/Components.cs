@@ -132,6 +132,7 @@ namespace UnityEngine
 			}
 		}
 
+		public void UnPause() { if (m_paused) Play(); }
 		public void Stop() { m_playing = m_paused = false; }
 	}
 

@@ -301,6 +301,11 @@ namespace Pusteblume.Tests
 			Assert.True(effect.GetComponentInChildren<ParticleSystem>().emission.rateOverTime.constantMax >= 5);
 			Assert.NotNull(Named<SpriteRenderer>("Sky1").sprite);
 			Assert.True(Named<SpriteRenderer>("Sky1").transform.position.x < 0);
+			SpriteRenderer[] pieces = ScrollingBackground.Instance.GetComponentsInChildren<SpriteRenderer>();
+			Assert.Equal(2, pieces.Length);
+			float x = pieces[0].transform.position.x;
+			Host.Run(1);
+			Assert.True(pieces[0] && pieces[0].transform.position.x < x);
 			NoExceptions();
 		}
 	}

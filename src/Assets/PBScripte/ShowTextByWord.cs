@@ -94,7 +94,7 @@ public class ShowTextByWord : MonoBehaviour {
             }
         }
 
-        m_StartTime = Time.time;
+        m_StartTime = Time.time + m_DelayToStart;
         if (m_words.Count > 0)
         {
             m_timerForNextWord = m_StartTime + m_words.Peek().Time;

@@ -36,8 +36,8 @@ public class TextBlende : MonoBehaviour
     public Vector2 TextMeshArea()
     {
         Quaternion rot = m_TextMeshBlack.gameObject.transform.rotation;
-        m_TextMeshBlack.gameObject.transform.rotation = new Quaternion(0, 0, 0, 0);
-        m_TextMeshWhite.gameObject.transform.rotation = new Quaternion(0, 0, 0, 0);
+        m_TextMeshBlack.gameObject.transform.rotation = Quaternion.identity;
+        m_TextMeshWhite.gameObject.transform.rotation = Quaternion.identity;
 
         Vector2 retVec = new Vector2(m_TextMeshBlack.GetComponent<Renderer>().bounds.size.x, m_TextMeshBlack.GetComponent<Renderer>().bounds.size.y);
         m_TextMeshBlack.gameObject.transform.rotation = rot;
@@ -53,10 +53,11 @@ public class TextBlende : MonoBehaviour
         if (befor != null)
         {
             befortextmeshArea = befor.TextMeshArea();
-            newPosX = befor.transform.localPosition.x + befortextmeshArea.x + befortextmeshArea.x / befor.m_TextMeshBlack.text.Length;
+            newPosX = befor.transform.localPosition.x + befortextmeshArea.x + befortextmeshArea.x / Mathf.Max(1, befor.m_TextMeshBlack.text.Length);
             newPosY = befor.transform.localPosition.y;
         }
 
+        SetText(text);
         if (newPosX + TextMeshArea().x > lineLength || text == ";")
         {
             newPosX = 0;

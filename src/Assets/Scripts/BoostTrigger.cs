@@ -66,7 +66,7 @@ public class BoostTrigger : MonoBehaviour
     {
         while (true)
         {
-            if (transform.position.x > -15f)
+            if (transform.position.x < -15f)
             {
                 AudioSource source = GetComponent<AudioSource>();
                 while (source.volume > 0f)

@@ -176,6 +176,7 @@ public class Counter : MonoBehaviour
 	public void ResetCounter()
 	{
 		m_points = 0;
+		m_startPoints = 0;
 		levelEnded = false;
 		
 		if (Flyer.Instance.Endless)

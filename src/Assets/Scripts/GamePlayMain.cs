@@ -30,6 +30,7 @@ public class GamePlayMain : MonoBehaviour
     StoryNode m_storyNode;
     float m_DistToSpawnNextObstacle = 110;
     float m_DistToSpawnNextMinion = 8;
+    Coroutine m_addLine;
 
     private bool noObstacles = false;
 
@@ -211,8 +212,8 @@ public class GamePlayMain : MonoBehaviour
         if (FindObjectOfType<BackgroundController>()) FindObjectOfType<BackgroundController>().SetBG();
         WitchController.Instance.ResetPosition();
         
-        StopCoroutine(m_midground.AddLine(m_dandelion, true, storyNode.EasyMode));
-        StartCoroutine(m_midground.AddLine(m_dandelion, true, storyNode.EasyMode));
+        if (m_addLine != null) StopCoroutine(m_addLine);
+        m_addLine = StartCoroutine(m_midground.AddLine(m_dandelion, true, storyNode.EasyMode));
 
         m_sumProbability = 0;
         foreach (GamePlayObject obj in m_storyNode.GamePlayObjects)

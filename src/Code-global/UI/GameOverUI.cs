@@ -302,7 +302,7 @@ public class GameOverUI : MonoBehaviour
                 yield return new WaitForEndOfFrame();
             }
             darkener.gameObject.SetActive(false);
-            darkenerMask.gameObject.SetActive(true);
+            darkenerMask.gameObject.SetActive(false);
             names[position].interactable = false;
             ToggleRaycast(names[position], false);
             PlayerPrefs.SetString(Encryption.EncryptString("HsLastInputName", PusteblumePrefs.Instance.pass), names[position].text);

@@ -67,6 +67,8 @@ public class PusteblumePrefs : MonoBehaviour {
 
 		m_firstTimePlayer = 1;
 		m_soundOn = true;
+		m_lastScene = 0;
+		m_storyComplited = false;
 
 		PlayerPrefs.SetInt( Encryption.EncryptString( "lvl", pass ), 0);
 		PlayerPrefs.SetInt( Encryption.EncryptString( "ftp", pass ), 1 );

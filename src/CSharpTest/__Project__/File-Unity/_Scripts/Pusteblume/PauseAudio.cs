@@ -34,7 +34,7 @@ public class PauseAudio : MonoBehaviour {
 				if (onOff) {
 					audio.Pause();
 				} else {
-					audio.Play();
+					audio.UnPause();
 				}
 			}
 		}

@@ -16,7 +16,7 @@ public class BlowballCurtainController : MonoBehaviour
         if (_instance != null)
         {
             Debugging.Error("BlowballCurtainController is a singleton");
-            Destroy(this, 0.1f);
+            Destroy(gameObject, 0.1f);
         }
         else
         {

@@ -137,7 +137,7 @@ public class WitchController : MonoBehaviour {
     	        if (!m_anim.isPlaying) {
                     m_anim.Play("Hero_Looping_Swipe");
                 }
-                else if (!m_anim.IsPlaying("Hero_Looping_Swipe") && !m_anim.IsPlaying("Hero_LoopingSwipeSlow")) {
+                else if (!m_anim.IsPlaying("Hero_Looping_Swipe") && !m_anim.IsPlaying("Hero_Looping_SwipeSlow")) {
                     m_anim.Blend("Hero_Looping_Swipe");
                 }
     	        StartCoroutine(LoopingInputBlocker(false));
@@ -265,7 +265,7 @@ public class WitchController : MonoBehaviour {
                     if (!m_anim.isPlaying) {
                         m_anim.Play("Hero_Looping_Swipe");
                     }
-                    else if (!m_anim.IsPlaying("Hero_Looping_Swipe") && !m_anim.IsPlaying("Hero_LoopingSwipeSlow")) {
+                    else if (!m_anim.IsPlaying("Hero_Looping_Swipe") && !m_anim.IsPlaying("Hero_Looping_SwipeSlow")) {
                         m_anim.Blend("Hero_Looping_Swipe");
                     }
                     StartCoroutine(LoopingInputBlocker(false));
