@@ -33,13 +33,19 @@ namespace Pusteblume.Example
 			string answer = null;
 			switch (words[0])
 			{
-				case "wait": Host.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+				case "wait":
+					if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) Host.Run(seconds);
+					else answer = "wait takes seconds, such as wait 3";
+					break;
 				case "click": answer = Player.Click(arg); break;
 				case "type": answer = Player.Type(arg, words.Length > 2 ? words[2] : ""); break;
 				case "hold": Player.Hold(true); break;
 				case "release": Player.Hold(false); break;
 				case "swipe": Player.Swipe(arg == "right"); break;
-				case "key": Player.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg)); break;
+				case "key":
+					if (Enum.TryParse(arg, out KeyCode key)) Player.Key(key);
+					else answer = "unknown key: " + arg;
+					break;
 				case "focus": Player.Focus(arg != "off"); break;
 				case "show": Player.Show().ForEach(Console.WriteLine); break;
 				case "quit": return false;

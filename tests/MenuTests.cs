@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using GooglePlayGames;
@@ -31,6 +32,28 @@ namespace Pusteblume.Tests
 			Host.Run(1);
 			Assert.NotEqual(turned.z, Named<Transform>("Windmill").rotation.z);
 			NoExceptions();
+
+			// the start as README gives it: a command it can't read is answered, and the game goes on to quit and save
+			string file = Path.GetTempFileName();
+			var output = new StringWriter();
+			TextWriter console = Console.Out;
+			Environment.SetEnvironmentVariable("PUSTEBLUME_PREFS", file);
+			Console.SetIn(new StringReader("wait 3\nwait soon\nkey Right\nclick German\n"));
+			Console.SetOut(output);
+			try
+			{
+				Assert.Equal(0, Program.Main());
+			}
+			finally
+			{
+				Console.SetOut(console);
+				Environment.SetEnvironmentVariable("PUSTEBLUME_PREFS", null);
+			}
+			Assert.Contains("> wait takes seconds", output.ToString());
+			Assert.Contains("> unknown key: Right", output.ToString());
+			Host.UsePrefsFile(file);
+			File.Delete(file);
+			Assert.Equal((int)SystemLanguage.German, PlayerPrefs.GetInt(Encryption.EncryptString("language", Prefs.pass)));
 		}
 
 		[Fact]
