@@ -334,7 +334,7 @@ public class BackgroundController : MonoBehaviour
     float lastHillPos;
     private void RandomHill()
     {
-        if ((lastHillPos < 0) && (Random.value <= 0.002f))
+        if ((lastHillPos < 0) && (Random.value <= GameConstants.RandomHillChance))
         {
             GameObject hill = (GameObject)Instantiate(HillPrefab, new Vector3(20, -4.35f, 0), Quaternion.Euler(0, 0, 0), transform);
             hill.name = "RandomHill";

@@ -126,7 +126,7 @@ public class ObstacleLayer : MonoBehaviour {
 				
 				startTime = Time.time;
 				startGamePos = GamePlayMain.Instance.GamePos;
-				var positionOffset = 5f;
+				var positionOffset = GameConstants.DandelionsDistInGroupe;
 
 				//SPAWN DANDELIONS
 				//decide which mode of dandelions is used
@@ -152,12 +152,12 @@ public class ObstacleLayer : MonoBehaviour {
 						if (mode == SpawnMode.sinus) {
 							//number indicates how many dandelions the streched part will have
 							do {
-								randomLength = UnityEngine.Random.Range(8, 15);
+								randomLength = UnityEngine.Random.Range(GameConstants.CollectibleSinusMinLength, GameConstants.CollectibleSinusMaxLength+1);
 							} while(randomLength%2 > 0);
 						
 							strechType = (Streched)UnityEngine.Random.Range(0, 4);
 						} else if (mode == SpawnMode.line || mode == SpawnMode.solo) {
-							randomY = UnityEngine.Random.Range(-6.0f, 5.3f);
+							randomY = UnityEngine.Random.Range(GameConstants.PBCharMinPosY, GameConstants.PBCharMaxPosY);
 							if (randomY < 0 && easyMode) {
 								randomY = -randomY;
 							}
@@ -176,7 +176,7 @@ public class ObstacleLayer : MonoBehaviour {
 								
 								else {
 									zigzagHeight = UnityEngine.Random.Range(Root.Instance.zigzagMinHeight, Root.Instance.zigzagMaxHeight+1);
-									randomY = UnityEngine.Random.Range(-6.0f+zigzagHeight, 5.3f-zigzagHeight);
+									randomY = UnityEngine.Random.Range(GameConstants.PBCharMinPosY+zigzagHeight, GameConstants.PBCharMaxPosY-zigzagHeight);
 									if (randomY < 0 && easyMode) {
 										randomY = -randomY;
 									}
@@ -184,8 +184,8 @@ public class ObstacleLayer : MonoBehaviour {
 								}
 														
 							} else {
-								zigzagHeight = UnityEngine.Random.Range(1, 6);
-								randomY = UnityEngine.Random.Range(-6.0f+zigzagHeight, 5.3f-zigzagHeight);
+								zigzagHeight = UnityEngine.Random.Range(GameConstants.CollectibleZigZagMinHeight, GameConstants.CollectibleZigZagMaxHeight+1);
+								randomY = UnityEngine.Random.Range(GameConstants.PBCharMinPosY+zigzagHeight, GameConstants.PBCharMaxPosY-zigzagHeight);
 								if (randomY < 0 && easyMode) {
 									randomY = -randomY;
 								}
@@ -194,7 +194,7 @@ public class ObstacleLayer : MonoBehaviour {
 							}
 						} else if (mode == SpawnMode.group) {
 							//the number indicates how many times the group will last
-							randomLength = UnityEngine.Random.Range(1, 5);
+							randomLength = UnityEngine.Random.Range(GameConstants.CollectibleGroupMinLength, GameConstants.CollectibleGroupMaxLength+1);
 							//added four because of the new circle type
 							type = (GroupType)UnityEngine.Random.Range(0, 4);
 							if (type == GroupType.triangle) {
@@ -206,7 +206,7 @@ public class ObstacleLayer : MonoBehaviour {
 								} else if (size == 4) {
 									toSpawnPrefab = Root.Instance.triangleL;
 								}
-								randomY = UnityEngine.Random.Range(-6.0f+size/2, 5.3f-size/2);
+								randomY = UnityEngine.Random.Range(GameConstants.PBCharMinPosY+size/2, GameConstants.PBCharMaxPosY-size/2);
 							} else if (type == GroupType.square) {
 								int size = UnityEngine.Random.Range(2, 5);
 								if (size == 2) {
@@ -216,7 +216,7 @@ public class ObstacleLayer : MonoBehaviour {
 								} else if (size == 4) {
 									toSpawnPrefab = Root.Instance.lineL;
 								}
-								randomY = UnityEngine.Random.Range(-6.0f+size/2, 5.3f-size/2);
+								randomY = UnityEngine.Random.Range(GameConstants.PBCharMinPosY+size/2, GameConstants.PBCharMaxPosY-size/2);
 							} else if (type == GroupType.oval) {
 								randomY = UnityEngine.Random.Range(-4.5f, 3.8f);
 							} else if (type == GroupType.circle) {
@@ -244,10 +244,10 @@ public class ObstacleLayer : MonoBehaviour {
 						StreakContainer.Instance.AddToStreak(dandel);
 						currentLineLength++;
 						//dandelion every 3 to 7 dandelions
-						if (currentLineLength >= 3 && currentLineLength < 8) {
+						if (currentLineLength >= GameConstants.CollectibleLineMinLength && currentLineLength < GameConstants.CollectibleLineMaxLength) {
 							//chance for new dandelion increases
-							forceNextMode = ((UnityEngine.Random.value < (0.1f + (0.1f*(currentLineLength-3)))) ? true : false);
-						} else if (currentLineLength >= 8) {
+							forceNextMode = ((UnityEngine.Random.value < (0.1f + (0.1f*(currentLineLength-GameConstants.CollectibleLineMinLength)))) ? true : false);
+						} else if (currentLineLength >= GameConstants.CollectibleLineMaxLength) {
 							forceNextMode = true;
 						}
 						break;
@@ -285,7 +285,7 @@ public class ObstacleLayer : MonoBehaviour {
 								adjustment = (nextY-spawnedY);
 							}
 						}
-						float randY = Mathf.Clamp(spawnedY + adjustment, -6.0f, 5.3f);
+						float randY = Mathf.Clamp(spawnedY + adjustment, GameConstants.PBCharMinPosY, GameConstants.PBCharMaxPosY);
 						dandel.InitLine(25f, randY);
 						dandel.streakNum = curStreakNum;
 						StreakContainer.Instance.AddToStreak(dandel);
@@ -527,7 +527,7 @@ public class ObstacleLayer : MonoBehaviour {
 		y = Mathf.Clamp(y, m_minY, m_maxY);
 		float percantage = (y - m_minY) / (m_maxY - m_minY);
 		float toReturn = 6.45f * (2f * percantage - 1f);
-		toReturn = Mathf.Clamp(toReturn, -6f, 5.3f);
+		toReturn = Mathf.Clamp(toReturn, GameConstants.PBCharMinPosY, GameConstants.PBCharMaxPosY);
 		return (toReturn < 0f && easyMode) ? -toReturn : toReturn;
 	}
 	

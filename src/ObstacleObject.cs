@@ -18,19 +18,19 @@ public class ObstacleObject : MonoBehaviour
 
         DestroyDelayed();
     }
-    public virtual float GetMinY() { return -5f; }
-    public virtual float GetMaxY() { return 5f; }
+    public virtual float GetMinY() { return GameConstants.ObstaclesMinY; }
+    public virtual float GetMaxY() { return GameConstants.ObstaclesMaxY; }
 
     public virtual void Init(float yPos = 0, float xOffset = 0f)
     {
-        float newY = UnityEngine.Random.Range(-5f, +5f);
+        float newY = UnityEngine.Random.Range(GameConstants.ObstaclesMinY, GameConstants.ObstaclesMaxY);
         if (yPos != 0f)
             newY = yPos;
 
         transform.localPosition = new Vector3(13f + xOffset, newY, -3f);
         m_yMove = newY;
-        m_yMoveTarget = UnityEngine.Random.Range(-5f, 5f);
-        m_yMoveNewTarget = UnityEngine.Random.Range(-5f, 5f);
+        m_yMoveTarget = UnityEngine.Random.Range(GameConstants.ObstaclesMinY, GameConstants.ObstaclesMaxY);
+        m_yMoveNewTarget = UnityEngine.Random.Range(GameConstants.ObstaclesMinY, GameConstants.ObstaclesMaxY);
     }
 
     public virtual void InitLine(float x, float y)

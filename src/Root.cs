@@ -618,7 +618,7 @@ public class Root : MonoBehaviour
 
 		public void GameOver()
 		{
-			Invoke("RestartGame", 3f);
+			Invoke("RestartGame", GameConstants.GameOverSecToShow);
 		}
 		
 		public void RestartEndless()

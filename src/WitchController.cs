@@ -17,8 +17,8 @@ public class WitchController : MonoBehaviour {
 
     private float m_actTiltAroundZ;
 
-	private float m_targetSpeed = 17f;
-	private float m_currentSpeed = 17f;
+	private float m_targetSpeed = GameConstants.PBCharStartSpeed;
+	private float m_currentSpeed = GameConstants.PBCharStartSpeed;
 	private float m_speedFactor = 1f;
 
 	public bool canSubLife = true;
@@ -81,8 +81,8 @@ public class WitchController : MonoBehaviour {
 		_instance = this;
 
 		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
-			m_targetSpeed = 17f;
-			m_currentSpeed = 17f;
+			m_targetSpeed = GameConstants.PBCharIOSStartSpeed;
+			m_currentSpeed = GameConstants.PBCharIOSStartSpeed;
 		}
 	}
 
@@ -165,12 +165,12 @@ public class WitchController : MonoBehaviour {
 		if( Input.GetMouseButton( 0 ) || Input.touchCount > 0 )
 		{
 			GamePlayMain.Instance.FirstTouch = true;
-			if( m_yHeight > 5.3f )
+			if( m_yHeight > GameConstants.PBCharMaxPosY )
 			{
-				m_angleToSet = 15f;
+				m_angleToSet = GameConstants.PBCharAngleMaxAtHighest;
 			}
 			else
-				m_angleToSet = 60f;
+				m_angleToSet = GameConstants.PBCharAngleMax;
 		}
 		else
 		{
@@ -220,14 +220,14 @@ public class WitchController : MonoBehaviour {
 		m_mainCamera.orthographicSize = 5f + 33f * ZoomValue( m_yHeight );
 		m_mainCamera.transform.position = new Vector3 (m_mainCamera.transform.position.x, CameraYPos( m_yHeight ), m_mainCamera.transform.position.z);
 
-		if( m_yHeight > 5.3f )
+		if( m_yHeight > GameConstants.PBCharMaxPosY )
 		{
-            m_yHeight = Mathf.Lerp(m_yHeight, 5.3f, Time.deltaTime * 10f);
+            m_yHeight = Mathf.Lerp(m_yHeight, GameConstants.PBCharMaxPosY, Time.deltaTime * 10f);
         }
 
-		if( m_yHeight < -6f )
+		if( m_yHeight < GameConstants.PBCharMinPosY )
 		{
-			m_yHeight = -6f;
+			m_yHeight = GameConstants.PBCharMinPosY;
 		}
 
 		transform.position = new Vector3 (transform.position.x, m_yHeight, transform.position.z);
@@ -737,12 +737,12 @@ public class WitchController : MonoBehaviour {
 	{
 		if( Flyer.Instance.Endless )
 		{
-			m_targetSpeed = Mathf.Lerp( m_targetSpeed, 90f, 0.000325f );
-			Root.Instance.SpawnRate -= 0.002f;
+			m_targetSpeed = Mathf.Lerp( m_targetSpeed, GameConstants.PBCharMaxSpeedFlyer, GameConstants.EndlessSpeedUpWithDandelion );
+			Root.Instance.SpawnRate -= GameConstants.SpawnRateModifier;
 		}
 		else
 		{
-			m_targetSpeed = Mathf.Lerp( m_targetSpeed, 20f, 0.0003f );
+			m_targetSpeed = Mathf.Lerp( m_targetSpeed, GameConstants.PBCharMaxSpeedStory, 0.0003f );
 		}
 	}
 

@@ -181,11 +181,11 @@ public class Counter : MonoBehaviour
 		
 		if (Flyer.Instance.Endless)
 		{
-			m_maxPoints = 100;
+			m_maxPoints = m_maxPointsConstFlyer;
 		}
 		else
 		{
-			m_maxPoints = 100;
+			m_maxPoints = m_maxPointsConstStory;
 		}
 		
 		UpdatePointsUI();
@@ -210,12 +210,12 @@ public class Counter : MonoBehaviour
 		
 		if (Flyer.Instance.Endless)
 		{
-			m_maxPoints = m_points + 100;
+			m_maxPoints = m_points + m_maxPointsConstFlyer;
 			m_startPoints = m_points;
 		}
 		else
 		{
-			m_maxPoints = 100;
+			m_maxPoints = m_maxPointsConstStory;
 			m_startPoints = 0;
 		}
 	}

@@ -343,7 +343,7 @@ public class GamePlayMain : MonoBehaviour
                 Debugging.Warning("Obstacle " + objToSpawn.name + " has no SpriteRenderer");
             }
             
-            m_DistToSpawnNextObstacle = Mathf.Max(18 + Random.Range(-1.8f, 1.8f) - (WitchController.Instance.CurrentSpeed - 15)/5, 5*length+ objToSpawn.MinDist);
+            m_DistToSpawnNextObstacle = Mathf.Max(GameConstants.ObstaclesDistBetweenSpawn + Random.Range(-1.8f, 1.8f) - (WitchController.Instance.CurrentSpeed - 15)/5, 5*length+ objToSpawn.MinDist);
 
             if (Flyer.Instance && Flyer.Instance.Endless) {
                 m_DistToSpawnNextObstacle = m_DistToSpawnNextObstacle / 1.8f;
