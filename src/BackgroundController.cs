@@ -206,7 +206,7 @@ public class BackgroundController : MonoBehaviour
         if (StoryUIController.Instance.m_pauseMode || (TutorialUIController.Instance && TutorialUIController.Instance.isShowing()))
             return;
 
-        scrollSpeed = Mathf.Lerp(scrollSpeed, 0.035f, (float)Time.deltaTime * 0.2f);
+        scrollSpeed = Mathf.Lerp(scrollSpeed, 0.035f, Time.deltaTime * 0.2f);
 
         if ((Sky1.transform.position.x < (-SkySizeX)) || (Sky2.transform.position.x < (-SkySizeX)))
         {
@@ -336,7 +336,7 @@ public class BackgroundController : MonoBehaviour
     {
         if ((lastHillPos < 0) && (Random.value <= GameConstants.RandomHillChance))
         {
-            GameObject hill = (GameObject)Instantiate(HillPrefab, new Vector3(20, -4.35f, 0), Quaternion.Euler(0, 0, 0), transform);
+            GameObject hill = Instantiate(HillPrefab, new Vector3(20, -4.35f, 0), Quaternion.Euler(0, 0, 0), transform);
             hill.name = "RandomHill";
             randomHills.Add(hill);
             lastHillPos = 20;

@@ -17,8 +17,7 @@ public class BlowballCollider : MonoBehaviour {
                 StreakContainer.Instance.DestroyStreak(GetComponent<Dandelion>(), false);
                 
 
-                GameObject go = null;
-                go = Instantiate( FindObjectOfType<WitchCollider>().m_CrashVFX ) as GameObject;
+                GameObject go = Instantiate( FindObjectOfType<WitchCollider>().m_CrashVFX );
                 Object.Destroy( gameObject, 0.01f );
 
                 if( go != null )

@@ -502,11 +502,11 @@ public class MenuUI : MonoBehaviour {
 
         if (restartYes != null) {
             restartYes.onClick.RemoveAllListeners();
-            restartYes.onClick.AddListener(() => ContinueChapter(onlyEBook ? true : false));
+            restartYes.onClick.AddListener(() => ContinueChapter(onlyEBook));
         }
         if (restartNo != null) {
             restartNo.onClick.RemoveAllListeners();
-            restartNo.onClick.AddListener(() => ChapterSelect(onlyEBook ? true : false));
+            restartNo.onClick.AddListener(() => ChapterSelect(onlyEBook));
         }
 
         if (restartDE != null) restartDE.gameObject.SetActive(false);

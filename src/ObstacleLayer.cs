@@ -66,8 +66,7 @@ public class ObstacleLayer : MonoBehaviour {
 		var obstacles = new List<T>();
 		foreach (ObstacleObject obj in m_obstacles) {
 			if (obj is T) {
-				var t = (T)obj;
-				obstacles.Add(t);
+				obstacles.Add((T)obj);
 			}
 		}
 		return obstacles;
@@ -246,7 +245,7 @@ public class ObstacleLayer : MonoBehaviour {
 						//dandelion every 3 to 7 dandelions
 						if (currentLineLength >= GameConstants.CollectibleLineMinLength && currentLineLength < GameConstants.CollectibleLineMaxLength) {
 							//chance for new dandelion increases
-							forceNextMode = ((UnityEngine.Random.value < (0.1f + (0.1f*(currentLineLength-GameConstants.CollectibleLineMinLength)))) ? true : false);
+							forceNextMode = (UnityEngine.Random.value < (0.1f + (0.1f*(currentLineLength-GameConstants.CollectibleLineMinLength))));
 						} else if (currentLineLength >= GameConstants.CollectibleLineMaxLength) {
 							forceNextMode = true;
 						}
@@ -299,7 +298,7 @@ public class ObstacleLayer : MonoBehaviour {
 					case SpawnMode.zigzag:
 						//-6 to 5.3
 						if (currentLineLength == 0) {
-							upwards = ((UnityEngine.Random.value < 0.5f) ? true : false);
+							upwards = (UnityEngine.Random.value < 0.5f);
 							currentLineLength++;
 						} else if (upwards) {
 							randomY = lastY + 1.0f;
@@ -361,7 +360,7 @@ public class ObstacleLayer : MonoBehaviour {
 							}
 						} else if (type == GroupType.square) {
 							if (currentLineLength < randomLength+1) {
-								var group = (GameObject)UnityEngine.Object.Instantiate(toSpawnPrefab, new Vector3(25f, randomY, -5.5f), Quaternion.Euler(0, 0, 0));
+								var group = UnityEngine.Object.Instantiate(toSpawnPrefab, new Vector3(25f, randomY, -5.5f), Quaternion.Euler(0, 0, 0));
 								Dandelion[] dandliones = group.GetComponentsInChildren<Dandelion>();
 								foreach (var dand in dandliones) {
 									dand.m_target = m_dandelionTarget;
@@ -475,8 +474,8 @@ public class ObstacleLayer : MonoBehaviour {
 			currentBackgoundSpeed = -ScrollingBackground.Instance.m_scrollSpeed;
 			halvedBackgoundSpeed = currentBackgoundSpeed;
 		} else {
-			currentBackgoundSpeed = -((WitchController.Instance.CurrentSpeed * (float)m_layerSpeedFactor) * 0.01f);
-			halvedBackgoundSpeed = -((WitchController.Instance.HalvedSpeed * (float)m_layerSpeedFactor) * 0.01f);
+			currentBackgoundSpeed = -((WitchController.Instance.CurrentSpeed * m_layerSpeedFactor) * 0.01f);
+			halvedBackgoundSpeed = -((WitchController.Instance.HalvedSpeed * m_layerSpeedFactor) * 0.01f);
 		}
 		
 		//move obstacles

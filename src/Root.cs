@@ -662,7 +662,7 @@ public class Root : MonoBehaviour
 		public void GlobalFunctions(){
 			if ( PusteblumePrefs.Instance.GlobalHSEnabled)
 			{
-				PlayGamesPlatform.DebugLogEnabled = Debug.isDebugBuild ? true : false;
+				PlayGamesPlatform.DebugLogEnabled = Debug.isDebugBuild;
 				PlayGamesPlatform.Activate ();
 				StartCoroutine (SocialConnection ());
 			}

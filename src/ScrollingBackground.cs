@@ -23,7 +23,7 @@ public class ScrollingBackground : MonoBehaviour
 
 		GamePlayMain gamePlayMain = GamePlayMain.Instance;
 
-		m_backgroundPeace = Instantiate(gamePlayMain.GetBackground()) as GameObject;
+		m_backgroundPeace = Instantiate(gamePlayMain.GetBackground());
 		SpriteRenderer sr = m_backgroundPeace.GetComponent<SpriteRenderer>();
 		if (sr != null)
 		{
@@ -44,7 +44,7 @@ public class ScrollingBackground : MonoBehaviour
 		
 		m_backgrounds.Clear();
 		m_backgrounds.Add(m_backgroundPeace);
-		m_backgrounds.Add(Instantiate(m_backgroundPeace) as GameObject);
+		m_backgrounds.Add(Instantiate(m_backgroundPeace));
 		
 		foreach (GameObject obj in m_backgrounds)
 		{

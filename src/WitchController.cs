@@ -826,7 +826,7 @@ public class WitchController : MonoBehaviour {
     //###### Swipe-Follow-Animation
 
     void UpdateFollowerPos () {
-        Animation charAnim = base.GetComponentInChildren<Animation>();    //this one is animated (object is child of this object)
+        Animation charAnim = GetComponentInChildren<Animation>();    //this one is animated (object is child of this object)
         float yTarget = charAnim.transform.position.y;
         if (GamePlayMain.Instance.FirstTouch == false || StoryUIController.Instance.m_pauseMode == false) {
             foreach (Follower f in m_followers) {

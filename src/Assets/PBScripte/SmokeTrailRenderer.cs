@@ -25,8 +25,6 @@ public class SmokeTrailRenderer : MonoBehaviour
     private float lineSegment;
     private bool allPointsAdded;
 
-    private Vector3 tempVec = Vector3.zero;
-
     Vector3 m_smokeVec = new Vector3(0, 0, 0);
 
     private float frequenzMulti;
@@ -45,8 +43,7 @@ public class SmokeTrailRenderer : MonoBehaviour
         line.positionCount = currentNumberOfPoints;
         for (i = 0; i < currentNumberOfPoints; i++)
         {
-            tempVec = getSmokeVec();
-            directions[i] = tempVec;
+            directions[i] = getSmokeVec();
             positions[i] = tr.position;
             line.SetPosition(i, positions[i]);
         }
@@ -63,8 +60,7 @@ public class SmokeTrailRenderer : MonoBehaviour
             {
                 currentNumberOfPoints++;
                 line.positionCount = currentNumberOfPoints;
-                tempVec = getSmokeVec();
-                directions[0] = tempVec;
+                directions[0] = getSmokeVec();
                 positions[0] = tr.position;
                 line.SetPosition(0, positions[0]);
             }
@@ -75,22 +71,17 @@ public class SmokeTrailRenderer : MonoBehaviour
             for (i = currentNumberOfPoints - 1; i > 0; i--)
             {
 
-                tempVec = positions[i - 1];
-                positions[i] = tempVec;
+                positions[i] = positions[i - 1];
 
-                tempVec = directions[i - 1];
-                directions[i] = tempVec;
+                directions[i] = directions[i - 1];
             }
-            tempVec = getSmokeVec();
-            directions[0] = tempVec;
+            directions[0] = getSmokeVec();
         }
 
         for (i = 1; i < currentNumberOfPoints; i++)
         {
 
-            tempVec = positions[i];
-            tempVec += directions[i] * Time.deltaTime;
-            positions[i] = tempVec;
+            positions[i] += directions[i] * Time.deltaTime;
             line.SetPosition(i, positions[i]);
         }
         positions[0] = tr.position;

@@ -89,8 +89,7 @@ public class WitchCollider : MonoBehaviour
 
     public void PlayPositiFX()
     {
-        GameObject effect = null;
-        effect = GameObject.Instantiate(m_WindhairVFX);
+        GameObject effect = GameObject.Instantiate(m_WindhairVFX);
         if (effect != null)
         {
             effect.transform.parent = transform;

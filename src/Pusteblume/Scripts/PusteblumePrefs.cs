@@ -32,7 +32,7 @@ public class PusteblumePrefs : MonoBehaviour {
 	public bool GlobalHSEnabled {
 		get {
 			int var = PlayerPrefs.GetInt( Encryption.EncryptString( "GlobalHS", pass ), 0 );
-			return ( var > 0 ) ? true : false;
+			return var > 0;
 		}
 		set {
 			int val = ( value == true ) ? 1 : 0;
@@ -141,7 +141,7 @@ public class PusteblumePrefs : MonoBehaviour {
 		this.m_storyComplited = PlayerPrefs.GetInt( Encryption.EncryptString( "storyComplited", pass ), 0 ) > 0;
 		m_lastScene = PlayerPrefs.GetInt( Encryption.EncryptString( "lastScene", pass ), 0 );
 		this.m_language = (SystemLanguage)PlayerPrefs.GetInt( Encryption.EncryptString( "language", pass ), (int)GetSystemLanguage() );
-		this.m_soundOn = ( PlayerPrefs.GetInt( Encryption.EncryptString( "soundOn", pass ), 1 ) == 1 ) ? true : false;
+		this.m_soundOn = PlayerPrefs.GetInt( Encryption.EncryptString( "soundOn", pass ), 1 ) == 1;
 	}
 
 	public int[] GetHighScores() {
