@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Pusteblume.Tests
 {
-	/// <summary>The flyer: jobs 11-14, 16 and 18, and the rules they rest on.</summary>
+	/// <summary>The flyer: story levels, streaks, the endless flyer, game over and highscores, tutorials and effects, and the rules they rest on.</summary>
 	public class FlyerTests : GameTest
 	{
 		static Transform Witch => WitchController.Instance.transform;

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Pusteblume.Tests
 {
-	/// <summary>The start menu: jobs 1-7 and 17.</summary>
+	/// <summary>The start menu: its popups, languages, sound, parental gate, parents' window, highscore list and saved settings.</summary>
 	public class MenuTests : GameTest
 	{
 		[Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Pusteblume.Tests
 {
-	/// <summary>Rules the jobs rest on: the dandelion patterns, the texts' language, the prefs keys.</summary>
+	/// <summary>Rules the game rests on: the dandelion patterns, the texts' language, the prefs keys.</summary>
 	public class RuleTests : GameTest
 	{
 		[Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Pusteblume.Tests
 {
-	/// <summary>The story: jobs 8, 9, 10 and 15, and the chapter and seek bookkeeping they rest on.</summary>
+	/// <summary>The story: start and chapter choice, playback, eBook mode, pause, resume, home and skip, and the chapter and seek bookkeeping they rest on.</summary>
 	public class StoryTests : GameTest
 	{
 		static int LastScene => Prefs.GetLastScene();
